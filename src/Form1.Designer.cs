@@ -60,6 +60,7 @@ namespace RenraTra
             // ReConnectTimer
             // 
             this.ReConnectTimer.Interval = 1000000;
+            this.ReConnectTimer.Enabled = true;
             this.ReConnectTimer.Tick += new System.EventHandler(this.ReConnectTimer_Tick);
             // 
             // Form1

@@ -81,10 +81,6 @@ namespace RenraTra
                 }
             }
             Get_Devices_Info();
-            bg_Connect_GetData.DoWork += new DoWorkEventHandler(bg_Connect_GetData_DoWork);
-            bg_Connect_GetData.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bg_Connect_GetData_RunWorkerCompleted);
-            bg_Connect_GetData.RunWorkerAsync();
-
             bg_CheckTimeOut.DoWork += new DoWorkEventHandler(bg_CheckTimeOut_DoWork);
             try
             {
@@ -94,11 +90,10 @@ namespace RenraTra
                 // rest of the lines unread.
                 StreamReader SR = new StreamReader(Directory.GetCurrentDirectory() + "\\ServiceOption.txt");
                 string line = SR.ReadLine();
-                // An interval of 0 makes Timer.Interval throw, so the catch below runs before
-                // Enabled=false is reached and the later options keep their defaults.
-                ReConnectTimer.Interval = Convert.ToInt32(line.Split('@')[1]);
+                // An interval of 0 turns the reconnect timer off.
                 if (Convert.ToInt64(line.Split('@')[1]) == 0)
                     ReConnectTimer.Enabled = false;
+                else ReConnectTimer.Interval = Convert.ToInt32(line.Split('@')[1]);
                 line = SR.ReadLine();
                 DatabaseName = line.Split('@')[1];
                 line = SR.ReadLine();
@@ -112,6 +107,29 @@ namespace RenraTra
                 SR.Close();
             }
             catch { }            
+            bg_Connect_GetData.DoWork += new DoWorkEventHandler(bg_Connect_GetData_DoWork);
+            bg_Connect_GetData.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bg_Connect_GetData_RunWorkerCompleted);
+            bg_Connect_GetData.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// One download cycle: connects to each active device in turn and downloads its log. The
+        /// real-time handler that matches DatabaseName is subscribed to this cycle's axCZKEM1.
+        /// </summary>
+        private void bg_Connect_GetData_DoWork(object sender, DoWorkEventArgs e)
+        {
+            if (DatabaseName == "dbDataCenter")
+                axCZKEM1.OnAttTransactionEx += new zkemkeeper._IZKEMEvents_OnAttTransactionExEventHandler(axCZKEM1_OnAttTransactionEx);
+            else axCZKEM1.OnAttTransactionEx += new zkemkeeper._IZKEMEvents_OnAttTransactionExEventHandler(axCZKEM1_OnAttTransactionEx2);
+            for (int ii = 0; ii < NumberOfDevices; ii++)
+            {
+                if (ServiceIsActive[ii] == "True")
+                {
+                    Connect_Lan(ii, 4370);
+                    if (bIsConnected[ii])
+                        Get_Device_Data(ii);
+                }
+            }
         }
 
         private void bg_CheckTimeOut_DoWork(object sender, DoWorkEventArgs e)
@@ -302,7 +320,7 @@ namespace RenraTra
             }
             catch (Exception eee)
             {
-                notifyIcon1.Text = eee.Message;
+                notifyIcon1.Text = Tooltip_Text(eee.Message);
             }
         }
 
@@ -568,7 +586,7 @@ namespace RenraTra
                                     BalloonTipText = "دریافت اطلاعات انجام شد";
                                 notifyIcon1.BalloonTipText = BalloonTipText;
                                 notifyIcon1.BalloonTipTitle = "تشخیص چهره";
-                                notifyIcon1.Text = notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText;
+                                notifyIcon1.Text = Tooltip_Text(notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText);
                             }
                         }
                     }
@@ -599,7 +617,7 @@ namespace RenraTra
                             notifyIcon1.BalloonTipText = "خطا، تمام دستگاه ها غیر فعال می شوند";
                             notifyIcon1.BalloonTipText = eee.Message;
                             notifyIcon1.BalloonTipTitle = "تشخیص چهره";
-                            notifyIcon1.Text = notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText;
+                            notifyIcon1.Text = Tooltip_Text(notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText);
                         }
                         for (int i = 0; i < NumberOfDevices; i++)
                             ServiceIsActive[i] = "False";
@@ -617,7 +635,7 @@ namespace RenraTra
                     BalloonTipText = "دریافت اطلاعات انجام شد";
                 notifyIcon1.BalloonTipText = BalloonTipText;
                 notifyIcon1.BalloonTipTitle = "تشخیص چهره";
-                notifyIcon1.Text = notifyIcon1.BalloonTipText;
+                notifyIcon1.Text = Tooltip_Text(notifyIcon1.BalloonTipText);
             }
         }
 
@@ -697,7 +715,7 @@ namespace RenraTra
                                     BalloonTipText = "دریافت اطلاعات انجام شد";
                                 notifyIcon1.BalloonTipText = BalloonTipText;
                                 notifyIcon1.BalloonTipTitle = "تشخیص چهره";
-                                notifyIcon1.Text = notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText;
+                                notifyIcon1.Text = Tooltip_Text(notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText);
                             }
                         }
                     }
@@ -729,7 +747,7 @@ namespace RenraTra
                             notifyIcon1.BalloonTipText = "خطا، تمام دستگاه ها غیر فعال می شوند";
                             notifyIcon1.BalloonTipText = eer.Message;
                             notifyIcon1.BalloonTipTitle = "تشخیص چهره";
-                            notifyIcon1.Text = notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText;
+                            notifyIcon1.Text = Tooltip_Text(notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText);
                         }
                         for (int i = 0; i < NumberOfDevices; i++)
                             ServiceIsActive[i] = "False";
@@ -750,7 +768,7 @@ namespace RenraTra
                     BalloonTipText = "دریافت اطلاعات انجام شد";
                 notifyIcon1.BalloonTipText = BalloonTipText;
                 notifyIcon1.BalloonTipTitle = "تشخیص چهره";
-                notifyIcon1.Text = notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText;
+                notifyIcon1.Text = Tooltip_Text(notifyIcon1.BalloonTipTitle + "\n" + notifyIcon1.BalloonTipText);
             }
         }
 
@@ -819,6 +837,14 @@ namespace RenraTra
             string Res = "";
             axCZKEM1.GetVendor(ref Res);
             return Res;
+        }
+
+        /// <summary>
+        /// NotifyIcon.Text takes at most 63 characters: a longer text keeps its first 63.
+        /// </summary>
+        private string Tooltip_Text(string Text)
+        {
+            return Text.Length > 63 ? Text.Substring(0, 63) : Text;
         }
 
         private void CMS1_Click(object sender, EventArgs e)
@@ -955,7 +981,7 @@ namespace RenraTra
 
         private void ReConnectTimer_Tick(object sender, EventArgs e)
         {
-
+            ReConnect_Tick(sender, e);
         }
     }
 }
