@@ -125,6 +125,20 @@ namespace RenraTra.Tests
             return Sql("dbinoutcontrolmanagement", "select * from tblInOut order by rowid");
         }
 
+        // The row that a download stores for the punch Add_A_Punch_After_The_First_Cycle adds.
+        const string Added_Punch = "0000000077|2026-3-6 00:00:00|540|235|7|0";
+
+        // Two active devices; once the first cycle is done, a punch is added to the first one,
+        // which the real-time events leave alone (they follow the device connected last).
+        void Add_A_Punch_After_The_First_Cycle(string options)
+        {
+            Device("127.0.0.1", "CalviTro@0", "123@1@0@2026-03-05 08:07:09");
+            Device("127.0.0.2", "CalviTro@0", "5@1@0@2026-03-05 08:00:00");
+            Start(TwoActive, options);
+            Wait_Cycle();
+            File.AppendAllText("Device_127.0.0.1.txt", "77@1@1@2026-03-06 09:00:00\n");
+        }
+
         [Fact]
         public void Start_Shows_Active_Devices_Over_Total()
         {
@@ -160,25 +174,17 @@ namespace RenraTra.Tests
         [Fact]
         public void Receive_Data_Saves_A_Punch_Made_Since()
         {
-            Device("127.0.0.1", "CalviTro@0", "123@1@0@2026-03-05 08:07:09");
-            Device("127.0.0.2", "CalviTro@0", "5@1@0@2026-03-05 08:00:00");
-            Start(TwoActive, Options);
-            Wait_Cycle();
-            File.AppendAllText("Device_127.0.0.1.txt", "77@1@1@2026-03-06 09:00:00\n");
+            Add_A_Punch_After_The_First_Cycle(Options);
             Click("CMS1");
             Wait_Cycle();
-            Assert.Contains("0000000077|2026-3-6 00:00:00|540|235|7|0", InOut());
+            Assert.Contains(Added_Punch, InOut());
         }
 
         [Fact]
         public void Timer_Downloads_Again_Without_A_Click()
         {
-            Device("127.0.0.1", "CalviTro@0", "123@1@0@2026-03-05 08:07:09");
-            Device("127.0.0.2", "CalviTro@0", "5@1@0@2026-03-05 08:00:00");
-            Start(TwoActive, Options.Replace("600000", "3000"));
-            Wait_Cycle();
-            File.AppendAllText("Device_127.0.0.1.txt", "77@1@1@2026-03-06 09:00:00\n");
-            Until(() => InOut().Contains("0000000077|2026-3-6 00:00:00|540|235|7|0"));
+            Add_A_Punch_After_The_First_Cycle(Options.Replace("600000", "3000"));
+            Until(() => InOut().Contains(Added_Punch));
         }
 
         [Fact]
