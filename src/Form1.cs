@@ -109,6 +109,7 @@ namespace RenraTra
             catch { }            
             bg_Connect_GetData.DoWork += new DoWorkEventHandler(bg_Connect_GetData_DoWork);
             bg_Connect_GetData.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bg_Connect_GetData_RunWorkerCompleted);
+            Connecting = true;
             bg_Connect_GetData.RunWorkerAsync();
         }
 
@@ -174,17 +175,17 @@ namespace RenraTra
         }
 
         /// <summary>
-        /// Reads Devices.txt as one "IP@password@id@active" line per device. An empty file makes
-        /// line null and Split throw. More than 20 lines overflow the fixed arrays. The tip shows
-        /// the active count over the total, for example 3/5.
+        /// Reads Devices.txt as one "IP@password@id@active" line per device. Reading stops at the
+        /// end of the file, at a line with fewer than four fields, or after 20 devices, the size of
+        /// the fixed arrays. The tip shows the active count over the total, for example 3/5.
         /// </summary>
         private void Get_Devices_Info()
         {
             StreamReader SR = new StreamReader(Directory.GetCurrentDirectory() + "\\Devices.txt");
             string line = SR.ReadLine();            
-            string[] words=line.Split('@');
+            string[] words=line?.Split('@');
             int ii=0,counter=0;
-            while (line != null)
+            while (line != null && words.Length > 3 && ii < IP.Length)
             {
                 IP[ii] = words[0];
                 password[ii] = words[1];
@@ -470,7 +471,7 @@ namespace RenraTra
         /// <summary>
         /// Maps the device attendance state to the code used by the attendance database. Example:
         /// state 2 gives "202" and state 1 gives "235". Both 3 and 99 map to "237". Any other state
-        /// gives "-1", which the inserts then store as the mode.
+        /// gives "255", the largest tinyint, which the inserts then store as the mode.
         /// </summary>
         private string ConvertFaceCodeToInOutCode(string inoutmode)
         {
@@ -491,7 +492,7 @@ namespace RenraTra
                 case "2":
                     return "202";//نوع ورود/ورود کارت-ICInCard
                 default:
-                    return "-1";
+                    return "255";
 
             }
 
@@ -781,7 +782,7 @@ namespace RenraTra
         }
 
         /// <summary>
-        /// Connects axCZKEM1 to device ii. The comm password must parse as an Int16, otherwise
+        /// Connects axCZKEM1 to device ii. The comm password must parse as an Int32, otherwise
         /// Convert throws. An empty password skips SetCommPassword.
         /// </summary>
         private void Connect_Lan(int ii, int L_Port)
@@ -790,7 +791,7 @@ namespace RenraTra
             string pass = password[ii];
             int idwErrorCode=0;
             if (pass != "")
-                axCZKEM1.SetCommPassword((int)Convert.ToInt16(pass));
+                axCZKEM1.SetCommPassword(Convert.ToInt32(pass));
             bIsConnected[ii] = axCZKEM1.Connect_Net(IP, L_Port);
             if (bIsConnected[ii] == true)
             {

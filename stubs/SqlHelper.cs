@@ -1,8 +1,9 @@
 // Stand-in for the Data Access Application Block's SqlHelper and for SQL Server, neither of which
 // is on these machines. It runs the program's own T-SQL on SQLite through Mono.Data.Sqlite: the
 // connection string's Data Source is a folder, and the command's leading "use <name>" picks the
-// file <name>.db in it. Each "declare @X <type> set @X=@Y" becomes parameter @X with @Y's value,
-// and "insert [t]" runs as "insert into [t]"; nothing else is translated.
+// file <name>.db in it. Each "declare @X <type> set @X=@Y" becomes parameter @X with @Y's value
+// (a tinyint out of 0-255 raises SQL Server's overflow error), and "insert [t]" runs as
+// "insert into [t]"; nothing else is translated.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,7 +15,7 @@ using Mono.Data.Sqlite;
 
 public sealed class SqlHelper
 {
-    const string Declare = @"declare\s+(@\w+)\s+\w+(\(\d+\))?\s+set\s+\1\s*=\s*(@\w+)";
+    const string Declare = @"declare\s+(@\w+)\s+(\w+)(\(\d+\))?\s+set\s+\1\s*=\s*(@\w+)";
 
     public static object ExecuteScalar(string connectionString, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
     {
@@ -46,7 +47,12 @@ public sealed class SqlHelper
             values[parameter.ParameterName] = parameter.Value;
         string text = commandText.Substring(use.Length);
         foreach (Match declare in Regex.Matches(text, Declare, RegexOptions.IgnoreCase))
-            values[declare.Groups[1].Value] = values[declare.Groups[3].Value];
+        {
+            object value = values[declare.Groups[4].Value];
+            if (declare.Groups[2].Value.ToLower() == "tinyint" && (Convert.ToInt64(value) < 0 || Convert.ToInt64(value) > 255))
+                throw new Exception("Arithmetic overflow error for data type tinyint, value = " + value + ".");
+            values[declare.Groups[1].Value] = value;
+        }
         text = Regex.Replace(text, Declare, "", RegexOptions.IgnoreCase);
         text = Regex.Replace(text, @"\binsert\s+(?=\[)", "insert into ", RegexOptions.IgnoreCase);
 

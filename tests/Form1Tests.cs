@@ -149,13 +149,13 @@ namespace RenraTra.Tests
         [Fact]
         public void Download_Saves_Each_New_Punch_Of_Active_Devices()
         {
-            Device("127.0.0.1", "CalviTro@0", "123@1@0@2026-03-05 08:07:09", "45@1@2@2026-03-05 17:30:00", "9@1@1@2026-03-05 12:00:59");
+            Device("127.0.0.1", "CalviTro@0", "123@1@0@2026-03-05 08:07:09", "45@1@2@2026-03-05 17:30:00", "9@1@1@2026-03-05 12:00:59", "8@1@7@2026-03-05 09:00:00");
             Device("127.0.0.2", "CalviTro@0", "5@1@0@2026-03-05 08:00:00");
             Sql("dbinoutcontrolmanagement", "insert into tblInOut values('0000000045','2026-3-5 00:00:00',1050,202,'old',0);" +
                 "insert into tblInOutChange values('0000000009','2026-3-5 00:00:00',720,235,'old',0)");
             Start("127.0.0.1@0@7@True\n127.0.0.2@0@8@False\n", Options);
             Wait_Cycle();
-            Assert.Equal(new[] { "0000000045|2026-3-5 00:00:00|1050|202|old|0", "0000000123|2026-3-5 00:00:00|487|226|7|0" }, InOut());
+            Assert.Equal(new[] { "0000000045|2026-3-5 00:00:00|1050|202|old|0", "0000000123|2026-3-5 00:00:00|487|226|7|0", "0000000008|2026-3-5 00:00:00|540|255|7|0" }, InOut());
         }
 
         [Fact]
@@ -210,17 +210,19 @@ namespace RenraTra.Tests
             Assert.Equal(new[] { row }, Sql(database.ToLowerInvariant(), query));
         }
 
-        [Fact]
-        public void Over_500_Punches_And_The_Next_Device_Are_All_Saved()
+        [Theory]
+        [InlineData("dbinoutcontrolmanagement", "select * from tblInOut")]
+        [InlineData("dbDataCenter", "select * from tblInOutData")]
+        public void Over_500_Punches_And_The_Next_Device_Are_All_Saved(string database, string query)
         {
             string[] punches = new string[600];
             for (int i = 0; i < punches.Length; i++)
                 punches[i] = "123@1@0@" + new DateTime(2026, 3, 5).AddMinutes(i).ToString("yyyy-MM-dd HH:mm:ss");
             Device("127.0.0.1", "CalviTro@0", punches);
             Device("127.0.0.2", "CalviTro@0", "5@1@0@2026-03-05 08:00:00");
-            Start(TwoActive, Options);
+            Start(TwoActive, Options.Replace("dbinoutcontrolmanagement", database));
             Wait_Cycle();
-            Assert.Equal(601, InOut().Count);
+            Assert.Equal(601, Sql(database.ToLowerInvariant(), query).Count);
         }
 
         [Fact]
